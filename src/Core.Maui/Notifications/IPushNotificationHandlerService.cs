@@ -1,0 +1,9 @@
+namespace Core.Maui;
+
+public interface IPushNotificationHandlerService
+{
+    /// <summary>
+    /// Handles a notification.
+    /// </summary>
+    void Handle(string message, string url, bool fromForeground);
+}

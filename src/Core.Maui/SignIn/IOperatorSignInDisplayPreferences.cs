@@ -1,0 +1,10 @@
+namespace Core.Maui.SignIn;
+
+public interface IOperatorSignInDisplayPreferences
+{
+    event EventHandler? PreferencesChanged;
+
+    string TextSize { get; }
+
+    string Density { get; }
+}
