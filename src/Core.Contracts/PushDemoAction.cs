@@ -1,0 +1,7 @@
+namespace Core.Contracts;
+
+public enum PushDemoAction
+{
+    ActionA,
+    ActionB
+}

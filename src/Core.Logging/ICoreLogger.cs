@@ -1,0 +1,6 @@
+namespace Core.Logging;
+
+public interface ICoreLogger
+{
+    void Error(string message, Exception exception);
+}

@@ -1,0 +1,6 @@
+namespace Core.Logging;
+
+public interface ICoreLoggerFactory
+{
+    ICoreLogger CreateLogger<T>();
+}
