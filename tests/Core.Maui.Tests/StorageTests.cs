@@ -32,24 +32,28 @@ public sealed class AppSecureStorageTests : IDisposable
     }
 
     [Fact]
-    public async Task OnMacCatalyst_ValuesAlsoLandInPreferencesAndAreReadBackFromThem()
+    public async Task OnMacCatalyst_KeychainValuesStayOutOfPreferences_AndFallbackValuesAreReadBackFromThem()
     {
         StandInDevice.Platform = DevicePlatform.MacCatalyst;
 
         await AppSecureStorage.SetAsync("token", "abc");
-        await AppSecureStorage.SetAsync("refresh", "def");
-        Assert.Equal("abc", Preferences.Default.Get("secure:token", string.Empty));
-        Assert.Equal(["refresh", "token"], Preferences.Default.Get(Registry, string.Empty).Split('|').Order());
-
-        SecureStorage.Default.Remove("token");
         Assert.Equal("abc", await AppSecureStorage.GetAsync("token"));
+        Assert.False(Preferences.Default.ContainsKey("secure:token"));
+        Assert.False(Preferences.Default.ContainsKey(Registry));
 
-        AppSecureStorage.Remove("token");
-        Assert.Null(await AppSecureStorage.GetAsync("token"));
-        Assert.Equal("refresh", Preferences.Default.Get(Registry, string.Empty));
+        // What an earlier run left in preferences when the keychain refused its writes.
+        Preferences.Default.Set("secure:refresh", "def");
+        Preferences.Default.Set("secure:code", "ghi");
+        Preferences.Default.Set(Registry, "refresh|code");
+        Assert.Equal("def", await AppSecureStorage.GetAsync("refresh"));
+
+        AppSecureStorage.Remove("refresh");
+        Assert.Null(await AppSecureStorage.GetAsync("refresh"));
+        Assert.Equal("code", Preferences.Default.Get(Registry, string.Empty));
 
         AppSecureStorage.RemoveAll();
-        Assert.Null(await AppSecureStorage.GetAsync("refresh"));
+        Assert.Null(await AppSecureStorage.GetAsync("token"));
+        Assert.Null(await AppSecureStorage.GetAsync("code"));
         Assert.False(Preferences.Default.ContainsKey(Registry));
     }
 

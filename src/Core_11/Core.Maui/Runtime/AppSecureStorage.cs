@@ -51,6 +51,7 @@ public static class AppSecureStorage
             try
             {
                 await SecureStorage.Default.SetAsync(key, value);
+                return;
             }
             catch
             {
