@@ -13,13 +13,13 @@ StandInDevice.Start();
 var app = new Application();
 string[] themes =
 [
-    "core/Core.Maui/Resources/Styles/Controls.xaml",
-    "core/Core.Maui/Resources/Styles/SpatialRhythm.xaml",
-    "Modules/Core/Core.Maui/Resources/Themes/Generated/Elevation.xaml",
-    "Modules/Core/Core.Maui/Resources/Themes/Generated/Motion.xaml",
-    "Modules/Core/Core.Maui/Resources/Themes/Generated/Radius.xaml",
-    "Deployment/Core.Maui/Resources/Themes/Generated/Spacing.xaml",
-    "Deployment/Core.Maui/Resources/Themes/Generated/Typography.xaml"
+    "Core.Maui/Resources/Styles/Controls.xaml",
+    "Core.Maui/Resources/Styles/SpatialRhythm.xaml",
+    "Core.Maui/Resources/Themes/Generated/Elevation.xaml",
+    "Core.Maui/Resources/Themes/Generated/Motion.xaml",
+    "Core.Maui/Resources/Themes/Generated/Radius.xaml",
+    "Core.Maui/Resources/Themes/Generated/Spacing.xaml",
+    "Core.Maui/Resources/Themes/Generated/Typography.xaml"
 ];
 foreach (var theme in themes)
 {

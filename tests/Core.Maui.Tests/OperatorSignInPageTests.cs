@@ -211,7 +211,7 @@ public sealed class ThemeResourceTests
     [Fact]
     public void ControlsStyles_ResolveThroughSemanticTokensAndTokens()
     {
-        var controls = Load("core/Core.Maui/Resources/Styles/Controls.xaml");
+        var controls = Load("Core.Maui/Resources/Styles/Controls.xaml");
 
         var semanticTokens = Assert.Single(controls.MergedDictionaries);
         Assert.Single(semanticTokens.MergedDictionaries);
@@ -231,12 +231,12 @@ public sealed class ThemeResourceTests
         var app = new Application();
         foreach (var path in new[]
         {
-            "core/Core.Maui/Resources/Styles/SpatialRhythm.xaml",
-            "Modules/Core/Core.Maui/Resources/Themes/Generated/Elevation.xaml",
-            "Modules/Core/Core.Maui/Resources/Themes/Generated/Motion.xaml",
-            "Modules/Core/Core.Maui/Resources/Themes/Generated/Radius.xaml",
-            "Deployment/Core.Maui/Resources/Themes/Generated/Spacing.xaml",
-            "Deployment/Core.Maui/Resources/Themes/Generated/Typography.xaml"
+            "Core.Maui/Resources/Styles/SpatialRhythm.xaml",
+            "Core.Maui/Resources/Themes/Generated/Elevation.xaml",
+            "Core.Maui/Resources/Themes/Generated/Motion.xaml",
+            "Core.Maui/Resources/Themes/Generated/Radius.xaml",
+            "Core.Maui/Resources/Themes/Generated/Spacing.xaml",
+            "Core.Maui/Resources/Themes/Generated/Typography.xaml"
         })
         {
             app.Resources.MergedDictionaries.Add(Load(path));
