@@ -11,7 +11,7 @@ public partial class OperatorSignInPage : ContentPage
 {
     private const double VisualPanelBreakpoint = 900;
     private const double InlinePreferenceControlsBreakpoint = 1700;
-    private const double DesktopLabelScale = 0.8235294117647058;
+    private const double DesktopLabelScale = 14.0 / 17.0;
     private const double DesktopEntryScale = 0.92;
     private const double DesktopButtonScale = 14.0 / 16.0;
     private readonly IOperatorSignInViewModel _viewModel;
