@@ -25,13 +25,13 @@ public class GoogleSignInService : IGoogleSignInService
                     PrefersEphemeralWebBrowserSession = true
                 });
 
-            var newmessage = $"{webAuthenticatorResult.CallbackUri.OriginalString}";
+            var resultUrl = webAuthenticatorResult.CallbackUri.OriginalString;
 
             try
             {
-                Console.WriteLine("New message received: " + newmessage.Split('#')[0]);
+                Console.WriteLine("New message received: " + resultUrl.Split('#')[0]);
 
-                var uri = new Uri(newmessage);
+                var uri = new Uri(resultUrl);
                 var queryParams = HttpUtility.ParseQueryString(uri.Fragment.TrimStart('#'));
                 var accessToken = queryParams["access_token"];
                 var name = queryParams["name"];
