@@ -95,7 +95,7 @@ public sealed class MauiAppSettingsLoaderTests
         Assert.Equal("bundle:settings-local.json", settings.BaseUrlSource);
         Assert.Equal("base-key", settings.ApiKey);
         Assert.Equal("bundle:settings-base.json", settings.ApiKeySource);
-        Assert.DoesNotContain("settings-missing.json", settings.AppliedFiles);
+        Assert.Equal(["settings-base.json", "settings-local.json"], settings.AppliedFiles);
     }
 
     [Fact]

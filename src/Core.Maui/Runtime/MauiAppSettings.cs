@@ -67,8 +67,8 @@ public static class MauiAppSettingsLoader
         try
         {
             using var stream = FileSystem.OpenAppPackageFileAsync(fileName).GetAwaiter().GetResult();
-            appliedFiles.Add(fileName);
             using var document = JsonDocument.Parse(stream);
+            appliedFiles.Add(fileName);
 
             if (!document.RootElement.TryGetProperty(sectionName, out var section))
             {
